@@ -8,6 +8,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class BlueCatHost
 {
@@ -158,10 +159,10 @@ public static class BlueCatHost
     public static string Screen()
     {
         char[][] rows = Enumerable.Range(0, 2 * BlueCatMgr.maxZ + 1).Select(row => new string('.', 2 * BlueCatMgr.maxX + 1).ToCharArray()).ToArray();
-        Draw(rows, UnityEngine.Object.FindObjectsOfType<BlueCatBullet>(), '*');
-        Draw(rows, UnityEngine.Object.FindObjectsOfType<BlueCatStatue>(), 'S');
-        Draw(rows, UnityEngine.Object.FindObjectsOfType<BlueCat>(), 'C');
-        Draw(rows, UnityEngine.Object.FindObjectsOfType<BlueCatPlayer>(), 'P');
+        Draw(rows, Object.FindObjectsOfType<BlueCatBullet>(), '*');
+        Draw(rows, Object.FindObjectsOfType<BlueCatStatue>(), 'S');
+        Draw(rows, Object.FindObjectsOfType<BlueCat>(), 'C');
+        Draw(rows, Object.FindObjectsOfType<BlueCatPlayer>(), 'P');
         Transform contentHP = parts["contentHP"].transform;
         int hearts = Enumerable.Range(0, contentHP.childCount).Count(i => contentHP.GetChild(i).gameObject.activeSelf);
         string screen = string.Join("\n", rows.Select(row => new string(row))) + "\nhearts: " + hearts

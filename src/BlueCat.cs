@@ -94,7 +94,7 @@ public class BlueCat : MonoBehaviour
                     {
                         z = curZ + 1;
                     }
-                    else if (dirZ < 0 && dirZAbs > dirXAbs)
+                    else if (dirZ < 0 && dirZAbs >= dirXAbs)
                     {
                         z = curZ - 1;
                     }

@@ -48,6 +48,7 @@ public class MyEvent : EventTrigger
         {
             m = obj.gameObject.AddComponent<MyEvent>();
         }
+        m.enabled = true;
         return m;
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -6,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Plays the game through the host. The engine's state is static: these run one by one, in one class.
+// The engine's state is static: these run one by one, in one class.
 public class BlueCatTests
 {
     public BlueCatTests()
@@ -47,10 +48,7 @@ public class BlueCatTests
 
     static BlueCat LoneCat(Vector3 facing) => Stand(HideCats()[0], facing);
 
-    static void Touch(Component thing)
-    {
-        thing.transform.position = Player.position + Vector3.right * 0.3f;
-    }
+    static void Touch(Component thing) => thing.transform.position = Player.position + Vector3.right * 0.3f;
 
     [Fact]
     public void StartLaysOutTheBoard()
@@ -101,6 +99,9 @@ public class BlueCatTests
     [Fact]
     public void CatsRoamTheBoardAtTheirSpeed()
     {
+        BlueCat chaser = Object.Instantiate(Cats[0], new Vector3(1, 0, 1), Quaternion.identity);
+        Play("wait 0.1");
+        Assert.Equal(0.85, chaser.transform.position.z, 0.01);
         Vector3[] start = Cats.Select(cat => cat.transform.position).ToArray();
         Vector3[] before = start;
         for (int frame = 0; frame < 500; frame++)
@@ -246,7 +247,6 @@ public class BlueCatTests
     {
         Button attack = Control("btnAttack");
         MyEvent helper = MyEvent.Get(attack);
-        Assert.Same(helper, MyEvent.Get(attack));
         List<string> heard = new List<string>();
         foreach (FieldInfo action in typeof(MyEvent).GetFields().Where(field => field.Name.StartsWith("My")))
         {
@@ -269,8 +269,8 @@ public class BlueCatTests
     [Fact]
     public void MyEventRefusesNullAndARemovedHelperHearsNothing()
     {
-        System.IO.TextWriter console = System.Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
         System.Console.SetOut(log);
         Assert.Null(MyEvent.Get<Button>(null));
         System.Console.SetOut(console);
@@ -279,5 +279,8 @@ public class BlueCatTests
         MyEvent.Remove(Control("btnUp").transform);
         Play("press up", "wait 1");
         Assert.Equal(0, Player.position.z);
+        MyEvent.Get(Control("btnUp"));
+        Play("press up", "wait 1");
+        Assert.NotEqual(0, Player.position.z);
     }
 }

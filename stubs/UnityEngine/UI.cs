@@ -60,36 +60,13 @@ namespace UnityEngine.EventSystems
 
     public class EventTrigger : MonoBehaviour
     {
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) { }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 }
