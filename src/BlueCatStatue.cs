@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class BlueCatStatue : MonoBehaviour
 {
-    float codeTime;
-    float maxCodeTime;
+    float cooldown;
+    float maxCooldown;
 
     Transform player;
     GameObject prefab;
@@ -12,18 +12,18 @@ public class BlueCatStatue : MonoBehaviour
     void Start()
     {
         player = BlueCatMgr.instance.player.transform;
-        codeTime = maxCodeTime = Random.Range(3f, 7f);
+        cooldown = maxCooldown = Random.Range(3f, 7f);
         prefab = Resources.Load<GameObject>("Prefabs/BlueCatBullet");
     }
 
     // Update is called once per frame
     void Update()
     {
-        codeTime -= Time.deltaTime;
-        if (codeTime <= 0)
+        cooldown -= Time.deltaTime;
+        if (cooldown <= 0)
         {
-            maxCodeTime = Random.Range(3f, 7f);
-            codeTime = maxCodeTime;
+            maxCooldown = Random.Range(3f, 7f);
+            cooldown = maxCooldown;
             Attack();
         }
     }

@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class BlueCatSword : MonoBehaviour
 {
-    float maxCodeTime = 1;
-    float codeTime;
+    float maxCooldown = 1;
+    float cooldown;
     Animator ani;
 
     float damage = 3;
@@ -16,16 +16,16 @@ public class BlueCatSword : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        codeTime -= Time.deltaTime;
+        cooldown -= Time.deltaTime;
 
         transform.localPosition = Vector3.zero;
     }
 
     public void Attack()
     {
-        if (codeTime <= 0)
+        if (cooldown <= 0)
         {
-            codeTime = maxCodeTime;
+            cooldown = maxCooldown;
             ani.Play("BlueCatSword");
         }
     }
